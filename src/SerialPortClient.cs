@@ -42,7 +42,6 @@ namespace BootloaderV2Test
         public bool Open(string portName, int baudRate, Parity parity, int dataBits, StopBits stopBits, out string errorMessage)
         {
             errorMessage = string.Empty;
-            Close();
             try
             {
                 SerialPort serialPort = new SerialPort(portName, baudRate, parity, dataBits, stopBits);

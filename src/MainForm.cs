@@ -382,9 +382,8 @@ namespace BootloaderV2Test
 
                     AddMessage("结束");
 
-                    // Only a thread in the Running state is aborted. A thread that is sleeping
-                    // between polls is left as it is.
-                    if (thread != null && thread.ThreadState == ThreadState.Running)
+                    // A thread that is still alive is aborted, also while it sleeps between polls.
+                    if (thread != null && thread.IsAlive)
                     {
                         thread.Abort();
                         thread = null;
@@ -505,16 +504,20 @@ namespace BootloaderV2Test
                         //根据VID和PID查询要操作的设备
                         String[] hardwareID = (String[])o.GetPropertyValue("HardwareID");
                         // Only the first HardwareID entry is searched, for the substrings "VID_" +
-                        // text and "PID_" + text. The text fields are used as typed.
-                        if (hardwareID[0].Contains("VID_" + txtVID.Text)
+                        // text and "PID_" + text. The text fields are used as typed. A device
+                        // without a hardware ID is skipped.
+                        if (hardwareID != null && hardwareID.Length > 0
+                            && hardwareID[0].Contains("VID_" + txtVID.Text)
                             && hardwareID[0].Contains("PID_" + txtPID.Text))
                         {
                             //提取出串口的名称
                             string name = o.GetPropertyValue("Name").ToString();
                             // Takes the text inside the first pair of parentheses of the device
                             // name as the port name, for example "COM5". A name without
-                            // parentheses throws here and ends in the catch below.
+                            // parentheses is skipped and the search goes on.
                             string[] t = name.Split('(', ')');
+                            if (t.Length < 2)
+                                continue;
                             string _port = t[1];
 
                             //重新获取设备名称下拉列表
@@ -526,6 +529,8 @@ namespace BootloaderV2Test
                             return OpenSerialPort();
                         }
                     }
+                    collection.Dispose();
+                    searcher.Dispose();
                     Thread.Sleep(10);
                 }
 

@@ -12,9 +12,13 @@ namespace System.Management
     /// <summary>
     /// 设备查询
     /// </summary>
-    public class ManagementObjectSearcher
+    public class ManagementObjectSearcher : IDisposable
     {
         public ManagementObjectSearcher(string scope, string query)
+        {
+        }
+
+        public void Dispose()
         {
         }
 
@@ -43,8 +47,11 @@ namespace System.Management
     /// <summary>
     /// 设备集合
     /// </summary>
-    public class ManagementObjectCollection : List<ManagementObject>
+    public class ManagementObjectCollection : List<ManagementObject>, IDisposable
     {
+        public void Dispose()
+        {
+        }
     }
 
     /// <summary>

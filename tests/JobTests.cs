@@ -217,6 +217,7 @@ namespace BootloaderV2Test.Tests
                     Assert.True(host.Get<Panel>("pnlConfig").Enabled);
                 });
                 Board.Wait(() => host.Log.Contains(FormHost.End), 30);
+                Assert.DoesNotContain("超时-第", host.Log);
                 Assert.DoesNotContain("0x0C", board.Log);
             }
         }

@@ -728,7 +728,7 @@ namespace BootloaderV2Test
                 // or roughly 40 sends before the timeout.
                 if (time % 5 == 0)
                 {
-                    var shakehandCMD = new SELVENOLoaderV2Request(SourceAddress, DestinationAddress, (byte)0x00);
+                    var shakehandCMD = new SELVENOLoaderV2Request(SourceAddress, DestinationAddress, 0x00);
                     client.Write(shakehandCMD.ToBytes());
                 }
 
@@ -822,7 +822,7 @@ namespace BootloaderV2Test
             data[1] = (byte)_SelectedSlaveDeviceID;
             // 0xF3 is sent straight to the master, not wrapped in 0xF0, because it is what starts
             // forwarding to the selected slave.
-            var hello = new SELVENOLoaderV2Request(SourceAddress, DestinationAddress, (byte)0xF3, data);
+            var hello = new SELVENOLoaderV2Request(SourceAddress, DestinationAddress, 0xF3, data);
             SELVENOLoaderV2Response outResponse;
             if (!Execute(hello, _Timeout, out outResponse))//P2000
             {
@@ -878,12 +878,12 @@ namespace BootloaderV2Test
             if (isSlaveDevice)
             {
                 msg = "从机";
-                cmd = CreateRequestTelegram((byte)0x02);
+                cmd = CreateRequestTelegram(0x02);
             }
             else
             {
                 msg = "主机";
-                cmd = new SELVENOLoaderV2Request(SourceAddress, DestinationAddress, (byte)0x02);
+                cmd = new SELVENOLoaderV2Request(SourceAddress, DestinationAddress, 0x02);
             }
 
             AddMessage("正在读" + msg + "Loader版本");
@@ -919,7 +919,7 @@ namespace BootloaderV2Test
             if (chboxInnerFile.Checked)//内部
             {
                 //生成指令
-                SELVENOLoaderV2Request cmd = CreateRequestTelegram((byte)0x01, new byte[1]);
+                SELVENOLoaderV2Request cmd = CreateRequestTelegram(0x01, new byte[1]);
                 SELVENOLoaderV2Response outResponse;
                 if (!Execute(cmd, _Timeout, out outResponse))
                 {
@@ -955,7 +955,7 @@ namespace BootloaderV2Test
             if (chboxExternalFile.Checked)//外部
             {
                 //生成指令
-                SELVENOLoaderV2Request cmd = CreateRequestTelegram((byte)0x01, new byte[1] { 0x01 });
+                SELVENOLoaderV2Request cmd = CreateRequestTelegram(0x01, new byte[1] { 0x01 });
                 SELVENOLoaderV2Response outResponse;
                 if (!Execute(cmd, _Timeout, out outResponse))
                 {
@@ -1112,7 +1112,7 @@ namespace BootloaderV2Test
                 // table and code data, so both sections are cleared in a single command.
                 Array.Copy(IBitConverter.GetBytes(_VectorTableData.Length + _CodeData.Length, false), 0, data, 4, 4);
                 //生成指令
-                SELVENOLoaderV2Request cmd = CreateRequestTelegram((byte)0x0A, data);
+                SELVENOLoaderV2Request cmd = CreateRequestTelegram(0x0A, data);
                 SELVENOLoaderV2Response outResponse;
                 if (!Execute(cmd, _ErasureFlashTimeout_InternalFlash, out outResponse))
                 {
@@ -1131,7 +1131,7 @@ namespace BootloaderV2Test
                 Array.Copy(IBitConverter.GetBytes(_ExternalFlashAddress, false), 0, data, 0, 4);
                 Array.Copy(IBitConverter.GetBytes(_ExternalFlashData.Length, false), 0, data, 4, 4);
                 //生成指令
-                SELVENOLoaderV2Request cmd = CreateRequestTelegram((byte)0x0A, data);
+                SELVENOLoaderV2Request cmd = CreateRequestTelegram(0x0A, data);
                 // Integer division, so the timeout is counted per started MiB. For example, 2.5
                 // MiB gives (2 + 1) × the per-MiB timeout, and anything under 1 MiB still gets one
                 // unit.
@@ -1199,7 +1199,7 @@ namespace BootloaderV2Test
                 // The percentage shows bytes already acknowledged, so the last message before
                 // success is below 100%.
                 AddMessage(string.Format("正在下载{0}（{1}%） {2}/{3}"
-                    , message, ((double)i / (double)data.Length * 100).ToString("0.00"), i, data.Length));
+                    , message, ((double)i / data.Length * 100).ToString("0.00"), i, data.Length));
                 // Full packets of packageMaxLength are sent, then a shorter final one. For
                 // example, 1000 bytes with a maximum of 256 gives 256, 256, 256 and 232 bytes at
                 // address + 0, 256, 512 and 768.
@@ -1216,7 +1216,7 @@ namespace BootloaderV2Test
                 Array.Copy(IBitConverter.GetBytes(address + i, false), 0, tempData, 0, 4);
                 Array.Copy(data, i, tempData, 4, length);
                 //生成指令
-                SELVENOLoaderV2Request cmd = CreateRequestTelegram((byte)0x0B, tempData);
+                SELVENOLoaderV2Request cmd = CreateRequestTelegram(0x0B, tempData);
                 SELVENOLoaderV2Response outResponse;
                 if (!Execute(cmd, packageMaxTimeout, out outResponse))
                 {
@@ -1280,7 +1280,7 @@ namespace BootloaderV2Test
             Array.Copy(IBitConverter.GetBytes(address, false), 0, verifyData, 0, 4);
             Array.Copy(IBitConverter.GetBytes(length, false), 0, verifyData, 4, 4);
             //生成指令
-            SELVENOLoaderV2Request cmd = CreateRequestTelegram((byte)0x04, verifyData);
+            SELVENOLoaderV2Request cmd = CreateRequestTelegram(0x04, verifyData);
             SELVENOLoaderV2Response outResponse;
 
             if (!Execute(cmd, timeout, out outResponse))
@@ -1313,7 +1313,7 @@ namespace BootloaderV2Test
             AddMessage("正在完成确认");
 
             //生成指令
-            var cmd = CreateRequestTelegram((byte)0x0C);
+            var cmd = CreateRequestTelegram(0x0C);
             SELVENOLoaderV2Response outResponse;
             if (!Execute(cmd, _Timeout, out outResponse))//P2000
             {
@@ -1337,7 +1337,7 @@ namespace BootloaderV2Test
                 AddMessage("正在运行模块用户程序");
 
                 //生成指令
-                var cmd = CreateRequestTelegram((byte)0x0F);
+                var cmd = CreateRequestTelegram(0x0F);
                 SELVENOLoaderV2Response outResponse;
                 if (!Execute(cmd, _Timeout, out outResponse))//P2000
                 {
@@ -1349,7 +1349,7 @@ namespace BootloaderV2Test
             }
             AddMessage("正在运行用户程序");
 
-            var cmd1 = new SELVENOLoaderV2Request(SourceAddress, DestinationAddress, (byte)0x0F);
+            var cmd1 = new SELVENOLoaderV2Request(SourceAddress, DestinationAddress, 0x0F);
             SELVENOLoaderV2Response outResponse1;
             if (!Execute(cmd1, _Timeout, out outResponse1))//P2000
             {

@@ -609,8 +609,7 @@ namespace BootloaderV2Test
                 // on a fresh line.
                 client.Write(Encoding.ASCII.GetBytes("\r\n").ToList());
                 Thread.Sleep(200);
-                var bytes = Encoding.ASCII.GetBytes(commandString).ToList();
-                client.Write(bytes);
+                client.Write(Encoding.ASCII.GetBytes(commandString).ToList());
             }
         }
         #endregion
@@ -748,8 +747,7 @@ namespace BootloaderV2Test
             //执行5次
             for (int i = 0; i < 5; i++)
             {
-                var bytes = cmd.ToBytes();
-                client.Write(bytes);
+                client.Write(cmd.ToBytes());
                 //等待响应
                 int time = 0;
                 while (true)
@@ -1297,8 +1295,7 @@ namespace BootloaderV2Test
             }
             else if (IBitConverter.ToUInt16(tmp, 0, false) != crc)
             {
-                message = "CRC错误";
-                AddMessage(message);
+                AddMessage("CRC错误");
                 return false;
             }
 

@@ -518,12 +518,12 @@ namespace BootloaderV2Test
                             string[] t = name.Split('(', ')');
                             if (t.Length < 2)
                                 continue;
-                            string _port = t[1];
+                            string portName = t[1];
 
                             //重新获取设备名称下拉列表
                             btnRefreshSerialPortNames_Click(null, null);
                             //显示要操作的设备名称
-                            cboxSerialPortName.Text = _port;
+                            cboxSerialPortName.Text = portName;
 
                             //打开端口
                             return OpenSerialPort();
@@ -820,9 +820,9 @@ namespace BootloaderV2Test
             data[1] = (byte)_SelectedSlaveDeviceID;
             // 0xF3 is sent straight to the master, not wrapped in 0xF0, because it is what starts
             // forwarding to the selected slave.
-            var hello = new SELVENOLoaderV2Request(SourceAddress, DestinationAddress, 0xF3, data);
+            var cmd = new SELVENOLoaderV2Request(SourceAddress, DestinationAddress, 0xF3, data);
             SELVENOLoaderV2Response outResponse;
-            if (!Execute(hello, _Timeout, out outResponse))//P2000
+            if (!Execute(cmd, _Timeout, out outResponse))//P2000
             {
                 AddMessage("开始二级从设备升级失败");
                 return false;
